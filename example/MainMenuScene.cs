@@ -15,7 +15,7 @@ public static class MainMenuScene
     static readonly string[] keyNames = { "Right", "Left", "Spin", "Up", "Down" };
 
     /// <summary>The GameManager with its camera, options panel, press-a-key window, language window and DictionaryManager.</summary>
-    public static (GameManager gm, DictionaryManager dm, GameObject options) Manager(GameObject canvas, bool mainMenu, List<DictionaryManager.TextElement> texts)
+    public static (GameManager gm, DictionaryManager dm, GameObject options, GameObject cam) Manager(GameObject canvas, bool mainMenu, List<DictionaryManager.TextElement> texts)
     {
         var gm = Obj("Game Manager").AddComponent<GameManager>();
         var dm = Add<DictionaryManager>(Obj("Dictionary Manager"), ("GM", gm),
@@ -25,6 +25,7 @@ public static class MainMenuScene
         cam.AddComponent<Camera>();
         cam.AddComponent<UniversalAdditionalCameraData>();
         Obj("Event System").AddComponent<EventSystem>();
+        Obj("Steam").AddComponent<SteamIntegration>();
         var mixer = new AudioMixer { name = "Master" };
 
         var options = Obj("Options Panel", canvas, false);
@@ -68,7 +69,7 @@ public static class MainMenuScene
             ("LanguageWindow", languages), ("vSimage", Obj("VSync Check", options)), ("AAimage", Obj("AA Check", options)),
             ("Timerimage", Obj("Timer Check", options)), ("sliders", sliders.ToArray()), ("pInputTexts", keyTexts.ToArray()),
             ("MasterMixer", mixer), ("mainMenu", mainMenu), ("cam", cam), ("players", new GameObject[0]));
-        return (gm, dm, options);
+        return (gm, dm, options, cam);
     }
 
     /// <summary>Lists a text for DictionaryManager under its key; the list is read when the scene starts.</summary>
@@ -79,9 +80,8 @@ public static class MainMenuScene
     {
         var texts = new List<DictionaryManager.TextElement>();
         var canvas = Obj("Canvas");
-        var (gm, dm, options) = Manager(canvas, true, texts);
+        var (gm, dm, options, _) = Manager(canvas, true, texts);
         var menu = Add<Menumanager>(Obj("Menu Manager"), ("GM", gm), ("CIM", gm.inputM));
-        Obj("Steam").AddComponent<SteamIntegration>();
         var network = Obj("Network");
         network.tag = "Network";
         network.AddComponent<NetworkManager>();
@@ -117,7 +117,7 @@ public static class MainMenuScene
         Label(Button("Options", main, () => { main.SetActive(false); options.SetActive(true); }).GetComponent<TMP_Text>(), "Options", texts);
         Label(Button("Exit", main, menu.ExitGame).GetComponent<TMP_Text>(), "Exit", texts);
 
-        var skinManager = skins.AddComponent<SkinManager>();
+        var skinManager = Obj("Skin Manager").AddComponent<SkinManager>();
         var line = Obj("Skin Line", skins);
         line.AddComponent<RectTransform>();
         var skinButtons = new List<GameObject>();

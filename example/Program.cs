@@ -12,6 +12,14 @@ public static class Program
     public static void RegisterScenes()
     {
         Engine.Register("Main Menu", MainMenuScene.Build);
+        Engine.Register("Single Player", () => LevelScenes.Level(1));
+        Engine.Register("Single Player Saber", () => LevelScenes.Level(1));
+        for (int n = 2; n <= 4; n++)
+        {
+            int count = n;
+            Engine.Register(n + " Players", () => LevelScenes.Level(count));
+        }
+        Engine.Register("Credits", LevelScenes.Credits);
     }
 
     public static void Main(string[] args)

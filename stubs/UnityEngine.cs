@@ -35,7 +35,7 @@ namespace UnityEngine
         {
             foreach (var go in objects.ToArray()) DestroyNow(go);
             toDestroy.Clear();
-            Time.time = 0;
+            Time.frame = 0;
             quit = false;
             Input.Hold();
             Input.NextFrame();
@@ -50,8 +50,7 @@ namespace UnityEngine
             for (int i = 0; i < n && !quit; i++)
             {
                 Input.NextFrame();
-                Time.time += Time.fixedDeltaTime;
-                Time.timeSinceLevelLoad += Time.fixedDeltaTime;
+                Time.frame++;
                 Starts();
                 Broadcast("FixedUpdate");
                 foreach (var rb in Live<Rigidbody2D>()) rb.Step(Time.fixedDeltaTime);
@@ -138,7 +137,7 @@ namespace UnityEngine
                 pendingScene = null;
                 foreach (var go in objects.Where(g => g.transform.parent == null && g.sceneName != "DontDestroyOnLoad").ToList()) DestroyNow(go);
                 activeScene = scene;
-                Time.timeSinceLevelLoad = 0;
+                Time.levelFrame = Time.frame;
                 int first = objects.Count;
                 loading = true;
                 try { scenes[scene](); }
@@ -588,8 +587,9 @@ namespace UnityEngine
     {
         public static float deltaTime => fixedDeltaTime;
         public static float fixedDeltaTime => 0.02f;
-        public static float time { get; internal set; }
-        public static float timeSinceLevelLoad { get; internal set; }
+        internal static int frame, levelFrame;
+        public static float time => (float)(frame * 0.02);
+        public static float timeSinceLevelLoad => (float)((frame - levelFrame) * 0.02);
     }
 
     public static class Debug
@@ -824,7 +824,7 @@ namespace UnityEngine
             if (playing is null) return;
             var clip = playing;
             clipTime += Time.deltaTime;
-            while (playing == clip && nextEvent < clip.events.Count && clip.events[nextEvent].time <= clipTime)
+            while (playing == clip && nextEvent < clip.events.Count && clip.events[nextEvent].time <= clipTime + 1e-4f)
             {
                 var e = clip.events[nextEvent++];
                 gameObject.SendMessage(e.functionName, e.stringParameter);

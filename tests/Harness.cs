@@ -33,7 +33,12 @@ public abstract class Harness : IDisposable
     /// <summary>Runs console commands, one a line.</summary>
     protected void Run(params string[] lines)
     {
-        foreach (var line in lines) Program.Run(line);
+        foreach (var line in lines)
+        {
+            int seen = output.GetStringBuilder().Length;
+            Program.Run(line);
+            Assert.DoesNotContain("cannot: ", output.ToString().Substring(seen));
+        }
     }
 
     protected static GameObject Find(string name) => GameObject.Find(name);

@@ -73,6 +73,8 @@ public class MenuTests : Harness
     public void EscapeGoesBackToTheMainPanelExceptWhileWaitingForAKeyOrChoosingALanguage()
     {
         Engine.Start("Main Menu");
+        SteamIntegration.instance.UnlockAchivement("ACHIEVEMENT_2");
+        Engine.Start("Main Menu");
         foreach (var panel in new[] { "Options", "Local", "Skins" })
         {
             Run("frames 1", "click " + panel);
