@@ -7,7 +7,7 @@ using static Kit;
 public static class LevelScenes
 {
     /// <summary>What every level holds: the GameManager with its pause, options and language windows.</summary>
-    static (GameManager gm, GameObject cam) Base(float potCount)
+    public static (GameManager gm, GameObject cam) Base(float potCount)
     {
         var texts = new List<DictionaryManager.TextElement>();
         var canvas = Obj("Canvas");
@@ -18,6 +18,32 @@ public static class LevelScenes
         Set(dm, ("textElements", texts.ToArray()));
         Set(gm, ("escMenu", pause), ("potCount", potCount));
         return (gm, cam);
+    }
+
+    /// <summary>The level title and its area, the tutorial hint, the slow area and a jumper, local and online alike.</summary>
+    public static void Areas()
+    {
+        var title = Text("Level Title", null, "", false);
+        Add<LevelText>(title.gameObject, ("LTObj", title));
+        title.gameObject.AddComponent<Animator>().defaultClip = Clip("Title", (2, "TextAnimEnd", null));
+        var area = Obj("LevelArea");
+        Add<Collider2D>(area, ("isTrigger", true));
+        Add<LevelText>(area, ("achName", "ACHIEVEMENT_8"), ("levelText", "The Climb"), ("LTObj", title));
+
+        var hint = Obj("TutorialHint");
+        hint.AddComponent<Animator>().enabled = false;
+        var hintSprite = Obj("TutorialSprite").AddComponent<SpriteRenderer>();
+        hintSprite.color = new Color(1, 1, 1, 0);
+        var hintText = Add<TextMeshPro>(Obj("TutorialText"), ("text", "Hold the spin key to turn faster"), ("color", new Color(1, 1, 1, 0)));
+        var tutorial = Obj("TutorialArea");
+        Add<Collider2D>(tutorial, ("isTrigger", true));
+        Add<TutorialText>(tutorial, ("speed", 2f), ("animator", hint), ("renderers", new List<SpriteRenderer> { hintSprite }),
+            ("texts", new List<TextMeshPro> { hintText }));
+
+        Add<Collider2D>(Obj("SlowArea"), ("isTrigger", true)).gameObject.AddComponent<MoveSpeedAlterArea>().firstspeed = 5;
+        var jumper = Obj("Jumper");
+        jumper.tag = "Jumper";
+        jumper.AddComponent<Collider2D>();
     }
 
     public static void Credits()
@@ -81,23 +107,7 @@ public static class LevelScenes
         }
         Set(gm, ("players", players), ("skinSprites", sprites), ("timer", timer?.GetComponent<Timer>()), ("endAnimator", endAnimator));
 
-        var title = Text("Level Title", null, "", false);
-        Add<LevelText>(title.gameObject, ("LTObj", title));
-        title.gameObject.AddComponent<Animator>().defaultClip = Clip("Title", (2, "TextAnimEnd", null));
-        var area = Obj("LevelArea");
-        Add<Collider2D>(area, ("isTrigger", true));
-        Add<LevelText>(area, ("achName", "ACHIEVEMENT_8"), ("levelText", "The Climb"), ("LTObj", title));
-
-        var hint = Obj("TutorialHint");
-        hint.AddComponent<Animator>().enabled = false;
-        var hintSprite = Obj("TutorialSprite").AddComponent<SpriteRenderer>();
-        hintSprite.color = new Color(1, 1, 1, 0);
-        var hintText = Add<TextMeshPro>(Obj("TutorialText"), ("text", "Hold the spin key to turn faster"), ("color", new Color(1, 1, 1, 0)));
-        var tutorial = Obj("TutorialArea");
-        Add<Collider2D>(tutorial, ("isTrigger", true));
-        Add<TutorialText>(tutorial, ("speed", 2f), ("animator", hint), ("renderers", new List<SpriteRenderer> { hintSprite }),
-            ("texts", new List<TextMeshPro> { hintText }));
-
+        Areas();
         var moving = Obj("MovingPlatform");
         moving.transform.localPosition = new Vector3(-4, 10);
         Add<Rigidbody2D>(moving, ("isKinematic", true), ("gravityScale", 0f));
@@ -107,10 +117,6 @@ public static class LevelScenes
         Add<Rigidbody2D>(turning, ("isKinematic", true), ("gravityScale", 0f));
         Add<MovingPlatforms>(turning, ("turning", true), ("turnSpeed", 45f), ("destinationPoints", new List<Vector2>()));
 
-        Add<Collider2D>(Obj("SlowArea"), ("isTrigger", true)).gameObject.AddComponent<MoveSpeedAlterArea>().firstspeed = 5;
-        var jumper = Obj("Jumper");
-        jumper.tag = "Jumper";
-        jumper.AddComponent<Collider2D>();
         var secret = Obj("Secret", null, false);
         Add<Collider2D>(Obj("SecretTrigger"), ("isTrigger", true)).gameObject.AddComponent<Hitboxtrigger>().obj = secret;
         var trail = Engine.Prefab("TrailCopy");

@@ -20,6 +20,7 @@ public static class Program
             Engine.Register(n + " Players", () => LevelScenes.Level(count));
         }
         Engine.Register("Credits", LevelScenes.Credits);
+        Engine.Register("Multiplayer", MultiplayerScene.Build);
     }
 
     public static void Main(string[] args)

@@ -204,7 +204,7 @@ namespace UnityEngine
             }
             var type = value.GetType();
             if (type.IsValueType || !Attribute.IsDefined(type, typeof(SerializableAttribute)) || value is Delegate) return value;
-            var clone = Activator.CreateInstance(type, true);
+            var clone = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
             for (var t = type; t != null; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     f.SetValue(clone, CloneValue(f.GetValue(value), map));

@@ -25,7 +25,7 @@ public abstract class Harness : IDisposable
     public void Dispose()
     {
         Console.SetOut(console);
-        Directory.Delete(dataPath, true);
+        if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
     }
 
     protected string SavePath => Path.Combine(dataPath, "gamedata.save");
