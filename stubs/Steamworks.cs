@@ -18,12 +18,11 @@ namespace Steamworks
         public override string ToString() => Value.ToString();
     }
 
-    public enum Result { OK = 1, Fail = 2 }
+    public enum Result { OK = 1 }
 
     public static class SteamClient
     {
         public static bool IsValid { get; internal set; }
-        public static SteamId SteamId => IsValid ? SteamService.LocalId : 0;
         public static string Name => IsValid ? SteamService.NameOf(SteamService.LocalId) : null;
 
         public static void Init(uint appid, bool asyncCallbacks = true)

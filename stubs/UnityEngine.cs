@@ -246,8 +246,6 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object =>
             Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
 
-        public static T Instantiate<T>(T original) where T : Object => Engine.Clone(original, null);
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Clone(original, parent);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
@@ -270,7 +268,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public bool activeSelf { get; private set; } = true;
         public GameObject gameObject => this;
-        public Scene scene => new Scene(RootObject().sceneName);
 
         public bool activeInHierarchy =>
             !destroyed && activeSelf && !asset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
@@ -282,8 +279,6 @@ namespace UnityEngine
             components.Add(transform);
             Engine.objects.Add(this);
         }
-
-        GameObject RootObject() => transform.parent == null ? this : transform.parent.gameObject.RootObject();
 
         IEnumerable<GameObject> Tree() => new[] { this }.Concat(transform.children.SelectMany(c => c.gameObject.Tree()));
 
@@ -347,7 +342,6 @@ namespace UnityEngine
         internal bool awoken, started;
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public bool CompareTag(string tag) => gameObject.CompareTag(tag);
     }
@@ -396,7 +390,7 @@ namespace UnityEngine
             set => localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
 
         public Transform parent { get => _parent; set => SetParent(value); }
 
@@ -440,7 +434,6 @@ namespace UnityEngine
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => a * d;
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
         public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 1e-10f;
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
@@ -468,9 +461,7 @@ namespace UnityEngine
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator *(float d, Vector3 a) => a * d;
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
         public override bool Equals(object o) => o is Vector3 v && this == v;
@@ -753,7 +744,7 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity, centerOfMass;
-        public float angularVelocity, inertia, mass = 1, gravityScale = 1;
+        public float angularVelocity, inertia, gravityScale = 1;
         public bool isKinematic;
         Vector2 force;
 
@@ -761,7 +752,7 @@ namespace UnityEngine
 
         internal void Step(float dt)
         {
-            if (!isKinematic) velocity += (new Vector2(0, -9.81f) * gravityScale + force / mass) * dt;
+            if (!isKinematic) velocity += (new Vector2(0, -9.81f) * gravityScale + force) * dt;
             force = Vector2.zero;
             transform.position += (Vector3)(velocity * dt);
             if (angularVelocity != 0) transform.rotation = Quaternion.Euler(0, 0, transform.eulerAngles.z + angularVelocity * dt);
