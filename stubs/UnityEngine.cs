@@ -80,7 +80,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a message on a component, whatever its access, as Unity does; errors are logged.</summary>
-        internal static bool Send(Component c, string message, params object[] args)
+        internal static void Send(Component c, string message, params object[] args)
         {
             var type = c.GetType();
             if (!methods.TryGetValue((type, message), out var m))
@@ -90,10 +90,9 @@ namespace UnityEngine
                         .FirstOrDefault(x => x.Name == message && x.GetParameters().Length <= 1);
                 methods[(type, message)] = m;
             }
-            if (m == null) return false;
+            if (m == null) return;
             try { m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { args.FirstOrDefault() }); }
             catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
-            return true;
         }
 
         /// <summary>Awake once, then OnEnable, for a component whose object has become active.</summary>
@@ -441,7 +440,6 @@ namespace UnityEngine
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public override bool Equals(object o) => o is Vector2 v && this == v;
         public override int GetHashCode() => (x, y).GetHashCode();
-        public override string ToString() => $"({x:0.00}, {y:0.00})";
     }
 
     public struct Vector3
@@ -466,7 +464,6 @@ namespace UnityEngine
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
         public override bool Equals(object o) => o is Vector3 v && this == v;
         public override int GetHashCode() => (x, y, z).GetHashCode();
-        public override string ToString() => $"({x:0.00}, {y:0.00}, {z:0.00})";
     }
 
     public struct Quaternion
@@ -532,7 +529,6 @@ namespace UnityEngine
         public static bool operator !=(Color x, Color y) => !(x == y);
         public override bool Equals(object o) => o is Color c && this == c;
         public override int GetHashCode() => (r, g, b, a).GetHashCode();
-        public override string ToString() => $"RGBA({r:0.000}, {g:0.000}, {b:0.000}, {a:0.000})";
     }
 
     public struct Rect
@@ -723,9 +719,8 @@ namespace UnityEngine
     public class Texture2D : Object
     {
         public int width, height;
-        public byte[] data;
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) { this.width = width; this.height = height; }
-        public void LoadRawTextureData(byte[] data) => this.data = data;
+        public void LoadRawTextureData(byte[] data) { }
         public void Apply() { }
     }
 
