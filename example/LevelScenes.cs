@@ -20,7 +20,7 @@ public static class LevelScenes
         return (gm, cam);
     }
 
-    /// <summary>The level title and its area, the tutorial hint, the slow area and a jumper, local and online alike.</summary>
+    /// <summary>The level title and its area, the tutorial hint, the slow area, a jumper and a wall, local and online alike.</summary>
     public static void Areas()
     {
         var title = Text("Level Title", null, "", false);
@@ -44,6 +44,7 @@ public static class LevelScenes
         var jumper = Obj("Jumper");
         jumper.tag = "Jumper";
         jumper.AddComponent<Collider2D>();
+        Obj("Wall").AddComponent<Collider2D>();
     }
 
     public static void Credits()
@@ -53,10 +54,10 @@ public static class LevelScenes
         var credits = Obj("Credits");
         Add<AnimationManager>(credits, ("obj", intro));
         credits.AddComponent<Animator>().defaultClip =
-            Clip("Credits", (0, "ObjDisable", null), (0, "SceneNameChanger", "Main Menu"), (5, "SceneLoader", null));
+            Clip("Credits", (0, "SceneNameChanger", "Main Menu"), (5, "ObjDisable", null), (5, "SceneLoader", null));
     }
 
-    public static void Level(int count)
+    public static void Level(int count, bool saber = false)
     {
         var (gm, cam) = Base(count);
         var input = gm.inputM;
@@ -99,6 +100,8 @@ public static class LevelScenes
 
         var sprites = new Sprite[4];
         for (int i = 0; i < sprites.Length; i++) sprites[i] = new Sprite { name = "Skin " + i };
+        // The Saber level holds its own look: GameManager leaves the sprite alone for skin 2 with one player.
+        if (saber) players[0].GetComponent<SpriteRenderer>().sprite = sprites[2];
         TextMeshProUGUI timer = null;
         if (count == 1)
         {
@@ -111,10 +114,12 @@ public static class LevelScenes
         var moving = Obj("MovingPlatform");
         moving.transform.localPosition = new Vector3(-4, 10);
         Add<Rigidbody2D>(moving, ("isKinematic", true), ("gravityScale", 0f));
+        moving.AddComponent<Collider2D>();
         Add<MovingPlatforms>(moving, ("moving", true), ("moveSpeed", 2f), ("destinationPoints", new List<Vector2> { Vector2.zero, new Vector2(0, 10) }));
         var turning = Obj("TurningPlatform");
         turning.transform.localPosition = new Vector3(4, 20);
         Add<Rigidbody2D>(turning, ("isKinematic", true), ("gravityScale", 0f));
+        turning.AddComponent<Collider2D>();
         Add<MovingPlatforms>(turning, ("turning", true), ("turnSpeed", 45f), ("destinationPoints", new List<Vector2>()));
 
         var secret = Obj("Secret", null, false);

@@ -13,7 +13,7 @@ public static class Program
     {
         Engine.Register("Main Menu", MainMenuScene.Build);
         Engine.Register("Single Player", () => LevelScenes.Level(1));
-        Engine.Register("Single Player Saber", () => LevelScenes.Level(1));
+        Engine.Register("Single Player Saber", () => LevelScenes.Level(1, true));
         for (int n = 2; n <= 4; n++)
         {
             int count = n;
@@ -55,6 +55,7 @@ public static class Program
                     Find(words[2]).SendMessage("OnCollisionEnter2D", new Collision2D(Find(words[1]), -normal));
                     break;
                 case "steam": Steam(words); break;
+                case "net" when rest == "drop": Unity.Netcode.NetworkManager.Singleton.Shutdown(); break;
                 case "show": Show(); break;
                 case "quit": Application.Quit(); break;
                 default: Console.WriteLine("unknown command: " + words[0]); break;

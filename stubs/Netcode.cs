@@ -38,8 +38,10 @@ namespace Unity.Netcode
 
         void Awake() => Singleton = this;
 
+        /// <summary>Refused (false) while this peer already runs as host or client.</summary>
         public bool StartHost()
         {
+            if (IsClient) return false;
             IsHost = IsServer = IsClient = IsConnectedClient = true;
             LocalClientId = 0;
             ConnectedClientsIds.Add(LocalClientId);
@@ -48,6 +50,7 @@ namespace Unity.Netcode
 
         public bool StartClient()
         {
+            if (IsClient) return false;
             IsClient = true;
             return true;
         }
@@ -62,17 +65,20 @@ namespace Unity.Netcode
     public class NetworkSceneManager
     {
         public event Action<string, LoadSceneMode, List<ulong>, List<ulong>> OnLoadEventCompleted;
+        bool loading;
 
-        /// <summary>Host only: loads the scene, spawns its network objects, then reports the connected clients as done.</summary>
+        /// <summary>Host only, one load at a time: loads the scene, spawns its network objects, then reports the connected clients as done.</summary>
         public void LoadScene(string sceneName, LoadSceneMode mode)
         {
-            if (!NetworkManager.Singleton.IsServer) return;
+            if (!NetworkManager.Singleton.IsServer || loading) return;
+            loading = true;
             UnityEngine.SceneManagement.SceneManager.sceneLoaded += Loaded;
             UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName);
 
             void Loaded(Scene scene, LoadSceneMode loadMode)
             {
                 UnityEngine.SceneManagement.SceneManager.sceneLoaded -= Loaded;
+                loading = false;
                 foreach (var obj in UnityEngine.Object.FindObjectsOfType<NetworkObject>().Where(o => !o.IsSpawned)) obj.Spawn();
                 OnLoadEventCompleted?.Invoke(sceneName, mode, NetworkManager.Singleton.ConnectedClientsIds.ToList(), new List<ulong>());
             }

@@ -144,6 +144,7 @@ namespace UnityEngine
                 foreach (var go in objects.Skip(first).ToList())
                     if (go.activeInHierarchy) foreach (var c in go.components.ToArray()) Awaken(c);
                 SceneManager.Loaded(scene);
+                Starts();
             } while (pendingScene != null || toDestroy.Any(d => d.time <= Time.time));
         }
 

@@ -40,7 +40,6 @@ public class LevelTests : Harness
     {
         NewGame("New Game");
         var player = Find<Player>("Player1");
-        Find("MovingPlatform").AddComponent<Collider2D>();
         Run("enter Player1 MovingPlatform", "enter Player1 Jumper");
         Assert.Single(player.audS.played);
         Assert.StartsWith("Wood", player.audS.played[0].name);
@@ -122,8 +121,9 @@ public class LevelTests : Harness
         Assert.Equal(1.2f, data.lastTime, 3);
         Assert.Equal("00:00:01:200", Find<TMP_Text>("Timer Text").text);
 
-        Run("click Main Menu", "frames 2");
+        Run("click Main Menu", "frames 1");
         var menu = Find<Menumanager>("Menu Manager");
+        Assert.False(menu.cntnBtns[2].interactable);
         Assert.True(menu.cntnBtns[0].interactable);
         Assert.Equal(1, menu.cntnTxts[0].color.a);
         Run("click Continue", "frames 1");
@@ -215,7 +215,7 @@ public class LevelTests : Harness
         Assert.NotNull(Find("End Screen"));
         Run("frames 100");
         Assert.Equal("Credits", SceneManager.GetActiveScene().name);
-        Assert.Null(Find("Thanks"));
+        Assert.NotNull(Find("Thanks"));
         Run("frames 251");
         Assert.Equal("Main Menu", SceneManager.GetActiveScene().name);
     }

@@ -51,6 +51,16 @@ public class OnlineTests : Harness
     }
 
     [Fact]
+    public void ARunningHostRefusesToStartAgainAndASceneLoadInProgressIsNotRepeated()
+    {
+        Engine.Start("Main Menu");
+        Run("click Online", "click Host", "click Host", "frames 2", "click Start", "click Start", "frames 1");
+        Assert.Single(Object.FindObjectsOfType<PlayerOnlineNoP>());
+        Assert.Equal(1, Manager.potCount);
+        Assert.False(Net.StartClient());
+    }
+
+    [Fact]
     public void AreasReactToTheLocalOwnersPlayerOnly()
     {
         var players = Host(5, 0);
@@ -119,8 +129,7 @@ public class OnlineTests : Harness
     public void ALostConnectionReturnsToTheMainMenu()
     {
         Host();
-        Net.Shutdown();
-        Run("frames 1");
+        Run("net drop", "frames 1");
         Assert.Contains("Connection lost, returning to main menu...", output.ToString());
         Run("frames 1");
         Assert.Equal("Main Menu", SceneManager.GetActiveScene().name);

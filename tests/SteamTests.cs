@@ -128,8 +128,13 @@ public class SteamTests : Harness
         Assert.False(menu.nwgmeBtns[0].gameObject.activeSelf);
         Assert.True(menu.cntnBtns[4].gameObject.activeSelf);
         Assert.Equal(2, SaveSystem.LoadOptions().skin);
+        Run("keys Escape", "frames 1", "keys", "click New Game Saber", "frames 1");
+        Assert.Equal("Skin 2", Find<SpriteRenderer>("Player1").sprite.name);
+
+        Engine.Start("Main Menu");
+        Run("click Skins");
         Find<SkinManager>("Skin Manager").changeSkin(1);
-        Assert.False(menu.nwgmeBtns[1].gameObject.activeSelf);
+        Assert.False(Find<Menumanager>("Menu Manager").nwgmeBtns[1].gameObject.activeSelf);
         Assert.Equal(0, Find<RectTransform>("Skin Line").anchoredPosition.x);
 
         Level("Single Player");
