@@ -21,8 +21,9 @@ public class AnimationManager : MonoBehaviour
 		Achiev.Ach(ach);
 
 		// Achievement 5 needs a total Single Player run time under 600 s; LoadOptions returns null
-		// when no save exists.
-		if (Time.timeSinceLevelLoad + SaveSystem.LoadOptions().lastTime < 600)
+		// when no save exists, and then neither saved check applies.
+		GameData data = SaveSystem.LoadOptions();
+		if (data != null && Time.timeSinceLevelLoad + data.lastTime < 600)
 		{
 			Achiev.Ach("ACHIEVEMENT_5");
 		}
@@ -30,7 +31,7 @@ public class AnimationManager : MonoBehaviour
 		{
 		    Achiev.Ach("ACHIEVEMENT_6");
         }
-        if (SaveSystem.LoadOptions().skin == 2)
+        if (data != null && data.skin == 2)
         {
             Achiev.Ach("ACHIEVEMENT_7");
         }

@@ -18,8 +18,7 @@ public class CamOnline : MonoBehaviour //Camera controller
             return;
         }
         
-        // Velocity is read once here and never refreshed, so the look-ahead in Update uses this
-        // starting value.
+        // Velocity is read here and refreshed in each Update, so the look-ahead tracks the motion.
         targetVelocity = target.GetComponent<Rigidbody2D>().velocity;
     }
 
@@ -32,6 +31,7 @@ public class CamOnline : MonoBehaviour //Camera controller
         
         if (camFollow)
         {
+            targetVelocity = target.GetComponent<Rigidbody2D>().velocity;
             if (target.transform.position.y > maxDepth)
             {
                 // The square root of the axis magnitude, with its sign restored, makes small stick

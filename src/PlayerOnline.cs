@@ -70,7 +70,7 @@ public class PlayerOnline : NetworkBehaviour
             cliVeloInptRaw.Value = Input.GetAxisRaw(inputAxis);
             // On a non-host owner the axis is scaled by 1.4 and clamped back to the raw value
             // above magnitude 1, e.g. a smoothed 0.5 becomes 0.7 and 0.8 becomes 1.
-            if (!IsHost && cliVeloInpt.Value < 1f)
+            if (!IsHost)
             {
                 cliVeloInpt.Value = Input.GetAxis(inputAxis) * 1.4f;
                 if (Mathf.Abs(cliVeloInpt.Value) > 1f)

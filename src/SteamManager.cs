@@ -189,6 +189,7 @@ public class SteamManager : MonoBehaviour //Manages Steamworks and it's menu
         }
         else
         {
+            messageInput.gameObject.SetActive(true);
             EventSystem.current.SetSelectedGameObject(messageInput.gameObject);
         }
     }
@@ -227,7 +228,8 @@ public class SteamManager : MonoBehaviour //Manages Steamworks and it's menu
             }
         }
 
-        // When nothing matches, the loading text stays visible.
+        // When nothing matches, the loading text is hidden again.
+        loadingText.SetActive(false);
         return;
     }
 
@@ -257,8 +259,9 @@ public class SteamManager : MonoBehaviour //Manages Steamworks and it's menu
 
     public void CopyId()
     {
-        // Copies the shown text, including its "ID:" prefix, to the system clipboard.
-        TextEditor textEditor = new TextEditor {text = lobbyId.text};
+        // Copies the shown ID without its "ID:" prefix to the system clipboard, so it can be pasted
+        // into the join field.
+        TextEditor textEditor = new TextEditor {text = lobbyId.text.Replace("ID:", "")};
         textEditor.SelectAll();
         textEditor.Copy();
     }
@@ -277,16 +280,17 @@ public class SteamManager : MonoBehaviour //Manages Steamworks and it's menu
     public async Task CreateAPlayerCard(string _name, ulong _Id)
     {
         GameObject card = Instantiate(cardPrefab.gameObject, cardField.transform);
+        card.GetComponent<PlayerInfo>().steamName = _name;
+        card.GetComponent<PlayerInfo>().steamId = _Id;
         Friend friend = new Friend(_Id);
-        // image.Value will throw if no avatar is returned; the card is already created by then.
+        // Without an avatar, absent or not loaded yet, the card keeps its name and id but no picture.
         var image = await friend.GetMediumAvatarAsync();
+        if (image == null) { return; }
         // Steam avatar data is raw RGBA, so the texture uses RGBA32 at the same size.
         Texture2D texture = new Texture2D((int) image.Value.Width, (int) image.Value.Height, TextureFormat.RGBA32, false);
         texture.LoadRawTextureData(image.Value.Data);
         texture.Apply();
 
-        card.GetComponent<PlayerInfo>().steamName = _name;
-        card.GetComponent<PlayerInfo>().steamId = _Id;
         card.GetComponent<PlayerInfo>().DrawPp(texture);
     }
 

@@ -87,7 +87,8 @@ namespace Steamworks
 
         public Task<AvatarImage?> GetMediumAvatarAsync()
         {
-            // One flat colour from the mixed bits of the id, so each user gets their own.
+            // No avatar for a user Steam does not know; else one flat colour from the mixed bits of the id.
+            if (!SteamService.Users.ContainsKey(Id)) return Task.FromResult<AvatarImage?>(null);
             ulong h = Id.Value * 0x9E3779B97F4A7C15UL;
             byte[] pixel = { (byte)(h >> 56), (byte)(h >> 48), (byte)(h >> 40), 255 };
             byte[] data = Enumerable.Repeat(pixel, 64 * 64).SelectMany(b => b).ToArray();

@@ -28,7 +28,8 @@ public class LobbyTests : Harness
         Run("type Lobby ID Input abc", "click Join");
         Assert.NotNull(Find("Online Menu"));
         Run("type Lobby ID Input 123", "click Join");
-        Assert.NotNull(Find("Loading"));
+        Assert.Null(Find("Loading"));
+        SteamManager.instance.loadingText.SetActive(true);
         Run("click Back");
         Assert.NotNull(Find("Main Panel"));
         Run("click Online");
@@ -57,7 +58,7 @@ public class LobbyTests : Harness
     {
         var lobby = SteamService.OpenLobby("Bob");
         Run("type Lobby ID Input 1" + lobby.Id, "click Join", "frames 1");
-        Assert.NotNull(Find("Loading"));
+        Assert.Null(Find("Loading"));
         Assert.Null(LobbyManager.instance.currentLobby);
 
         Run("type Lobby ID Input " + lobby.Id, "click Join", "frames 2");
@@ -78,7 +79,7 @@ public class LobbyTests : Harness
     }
 
     [Fact]
-    public void MembersJoiningAndLeavingAreAnnouncedAndCarded()
+    public async System.Threading.Tasks.Task MembersJoiningAndLeavingAreAnnouncedAndCarded()
     {
         Run("click Host", "frames 2", "steam join Dave", "frames 2");
         Assert.Contains("Dave has entered the lobby.", Texts("Message(Clone)"));
@@ -86,6 +87,11 @@ public class LobbyTests : Harness
         Run("steam leave Dave", "frames 1");
         Assert.Contains("Dave left the lobby.", Texts("Message(Clone)"));
         Assert.DoesNotContain("Dave", Texts("Card Name"));
+
+        await SteamManager.instance.CreateAPlayerCard("Ghost", 5);
+        Run("frames 1");
+        Assert.Contains("Ghost", Texts("Card Name"));
+        Assert.Contains(Object.FindObjectsOfType<PlayerInfo>(), card => card.steamId == 5);
     }
 
     [Fact]
@@ -106,8 +112,8 @@ public class LobbyTests : Harness
     public void CopyTakesTheIdAndLeaveShutsDownAndClears()
     {
         Run("click Host", "frames 2", "click Copy");
-        Assert.Equal(Find<TMP_Text>("Lobby ID").text, GUIUtility.systemCopyBuffer);
         var lobby = LobbyManager.instance.currentLobby.Value;
+        Assert.Equal(lobby.Id.ToString(), GUIUtility.systemCopyBuffer);
         Run("click Leave", "frames 1");
         Assert.Empty(lobby.Members);
         Assert.False(Net.IsHost);

@@ -108,6 +108,13 @@ public class SteamTests : Harness
         Assert.False(Unlocked("ACHIEVEMENT_5"));
         Assert.False(Unlocked("ACHIEVEMENT_6"));
         Assert.True(Unlocked("ACHIEVEMENT_7"));
+
+        SteamIntegration.instance.clearTheTest("ACHIEVEMENT_2");
+        Level("4 Players");
+        Run("keys Escape", "frames 1", "keys", "click Options", "click Delete Save");
+        Run("enter Pot Player1", "enter Pot Player2", "enter Pot Player3", "enter Pot Player4", "frames 100");
+        Assert.True(Unlocked("ACHIEVEMENT_6"));
+        Assert.False(Unlocked("ACHIEVEMENT_5"));
     }
 
     [Fact]
