@@ -36,7 +36,7 @@ public class Menumanager : MonoBehaviour
         // Skin 2 swaps the new game and continue buttons for the single-player variant.
         saberSkinButtonHandler(data_.skin);
 
-        CheckConinueButtons(data_);
+        CheckContinueButtons(data_);
 
 
     }
@@ -92,7 +92,7 @@ public class Menumanager : MonoBehaviour
     }
 
 
-    private void CheckConinueButtons(GameData data)
+    private void CheckContinueButtons(GameData data)
     {
         if (data == null) { return; }
         // A save slot equal to the comp starting position means nothing has been saved for it. Its

@@ -11,7 +11,7 @@ public class MovingPlatforms : MonoBehaviour
     Rigidbody2D rb;
     public float turnSpeed;
     public float moveSpeed;
-    float current;
+    float easeFactor;
     public List<Vector2> destinationPoints;
     public int oldDP;
     public int nextDP = 1;
@@ -37,20 +37,20 @@ public class MovingPlatforms : MonoBehaviour
 
         if (moving)
         {
-            Vector2 current_= transform.localPosition;
-            if ((destinationPoints[nextDP]-current_).magnitude > 0.01f)
+            Vector2 position= transform.localPosition;
+            if ((destinationPoints[nextDP]-position).magnitude > 0.01f)
             {
                 // Ease factor is 0 at either end and 1 at the midpoint; halfway along a segment of
-                // length 4, current = 1 - |2/4 - 0.5| * 2 = 1.
-                current =  1.0f-(Mathf.Abs((((destinationPoints[nextDP] - current_).magnitude) / ((destinationPoints[nextDP] - destinationPoints[oldDP]).magnitude)) - 0.5f)) *2;
+                // length 4, easeFactor = 1 - |2/4 - 0.5| * 2 = 1.
+                easeFactor =  1.0f-(Mathf.Abs((((destinationPoints[nextDP] - position).magnitude) / ((destinationPoints[nextDP] - destinationPoints[oldDP]).magnitude)) - 0.5f)) *2;
 
                 // A small constant 0.1 is added so the platform still moves when the ease factor
                 // reaches 0 at a segment's ends.
-                rb.velocity = (destinationPoints[nextDP] - destinationPoints[oldDP]).normalized * moveSpeed * current + (destinationPoints[nextDP] - destinationPoints[oldDP]).normalized*0.1f; 
+                rb.velocity = (destinationPoints[nextDP] - destinationPoints[oldDP]).normalized * moveSpeed * easeFactor + (destinationPoints[nextDP] - destinationPoints[oldDP]).normalized*0.1f; 
                 
-                if(current < 0) {current = 0; transform.localPosition = destinationPoints[oldDP]; }
+                if(easeFactor < 0) {easeFactor = 0; transform.localPosition = destinationPoints[oldDP]; }
 
-                if (current > 1) { current = 1; transform.localPosition = destinationPoints[nextDP]; }
+                if (easeFactor > 1) { easeFactor = 1; transform.localPosition = destinationPoints[nextDP]; }
             }
             else
             {

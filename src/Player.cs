@@ -12,9 +12,9 @@ public class Player : MonoBehaviour //Player's sound and input controller
     public AudioClip jumperSound;
     public AudioSource audS, spinAudS;
     private Vector2 lastVelo;
-    private int pos;
+    private int soundIndex;
     public float cdt;
-    private float cd, rtatDif;
+    private float cd, lastRotation;
     public Vector2 lastColPos;
     public Achivements ach;
     public float lastTouchTime;
@@ -64,14 +64,14 @@ public class Player : MonoBehaviour //Player's sound and input controller
             } //Spining mecanic is a try
         }
         
-        float rtat = Mathf.DeltaAngle(transform.rotation.eulerAngles.z, rtatDif);
+        float spinDif = Mathf.DeltaAngle(transform.rotation.eulerAngles.z, lastRotation);
         // Pitch follows the spin speed and reaches 1 at 1.2 times fastTurnSpeed.
         spinAudS.pitch = Mathf.Abs(rb.angularVelocity / (fastTurnSpeed * 1.2f));
         // Raising to the power 0 always gives 1, so volume depends only on angular velocity: at
         // fastTurnSpeed it comes to 0.1.
-        spinAudS.volume = Mathf.Abs(Mathf.Pow(Mathf.Abs(rtat), 0) * 10 * rb.angularVelocity / (fastTurnSpeed * 100));
+        spinAudS.volume = Mathf.Abs(Mathf.Pow(Mathf.Abs(spinDif), 0) * 10 * rb.angularVelocity / (fastTurnSpeed * 100));
 
-        rtatDif = transform.rotation.eulerAngles.z;
+        lastRotation = transform.rotation.eulerAngles.z;
 
         // Velocity from before the next collision, which the Jumper bounce reads.
         lastVelo = rb.velocity;
@@ -137,9 +137,9 @@ public class Player : MonoBehaviour //Player's sound and input controller
                 {
                     // The int Random.Range excludes the upper bound, so the index stays inside the
                     // list; an empty list would throw.
-                    pos = (int)Mathf.Floor(Random.Range(0, woodHitSounds.Count));
+                    soundIndex = (int)Mathf.Floor(Random.Range(0, woodHitSounds.Count));
                     audS.pitch = Random.Range(1.25f, 1.4f);
-                    audS.PlayOneShot(woodHitSounds[pos]);
+                    audS.PlayOneShot(woodHitSounds[soundIndex]);
                     cd = Time.time + cdt;
                 }
             }

@@ -30,7 +30,7 @@ public class PlayerOnline : NetworkBehaviour
     private float cd;
 
     // The rest
-    private float rtatDif;
+    private float lastRotation;
     public NetworkVariable<Vector2> cliPosition = new NetworkVariable<Vector2>(new Vector2(0, 0));
     public NetworkVariable<Vector3> cliRotation = new NetworkVariable<Vector3>(new Vector3(0, 0, 0));
     public NetworkVariable<Vector2> cliVelocity = new NetworkVariable<Vector2>(new Vector2(0, 0));
@@ -43,7 +43,7 @@ public class PlayerOnline : NetworkBehaviour
     public NetworkVariable<float> cliVeloInptRaw = new NetworkVariable<float>(0f, default, NetworkVariableWritePermission.Owner);
     public NetworkVariable<bool> cliBoostInpt = new NetworkVariable<bool>(false, default, NetworkVariableWritePermission.Owner);
     public Vector2 savePos;
-    private int pos;
+    private int soundIndex;
     public GameObject cam;
     float lastVelo;
 
@@ -136,14 +136,14 @@ public class PlayerOnline : NetworkBehaviour
                 distance = 5;
 
             // Folded into 0..180 so a wrap such as 350 vs 10 counts as 20 degrees, not 340.
-            float retation = Mathf.Abs(transform.eulerAngles.z - cliRotation.Value.z);
-            if (retation > 180)
-                retation = 360 - retation;
+            float rotation = Mathf.Abs(transform.eulerAngles.z - cliRotation.Value.z);
+            if (rotation > 180)
+                rotation = 360 - rotation;
 
             float spin = Mathf.Abs(rb.angularVelocity - cliAnguVelo.Value);
 
             transform.position = Vector3.Lerp(transform.position, cliPosition.Value, Mathf.Sqrt(distance / 5));
-            transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.Euler(cliRotation.Value), Mathf.Sqrt(retation / 180));
+            transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.Euler(cliRotation.Value), Mathf.Sqrt(rotation / 180));
 
             // Linear velocity is always taken straight from the server, without blending.
             rb.velocity = cliVelocity.Value;
@@ -158,12 +158,12 @@ public class PlayerOnline : NetworkBehaviour
         float spinDif;
 
         // Update the sound reacording to the change in rotation
-        spinDif = Mathf.DeltaAngle(transform.rotation.eulerAngles.z, rtatDif);
+        spinDif = Mathf.DeltaAngle(transform.rotation.eulerAngles.z, lastRotation);
         // Pitch reaches 1 at 1.5 times fastTurnSpeed, e.g. fastTurnSpeed 400 at 600 deg/s.
         spinAudS.pitch = Mathf.Abs(rb.angularVelocity / (fastTurnSpeed * 1.5f));
         spinAudS.volume = Mathf.Abs(Mathf.Abs(spinDif) * rb.angularVelocity / (fastTurnSpeed * 100f));
         // Stored after use so the next step compares against this step's angle.
-        rtatDif = transform.rotation.eulerAngles.z;
+        lastRotation = transform.rotation.eulerAngles.z;
 
         // Kept for the spring bounce, because by the time the collision callback runs the
         // rigidbody has already lost its pre-impact speed.
@@ -182,8 +182,8 @@ public class PlayerOnline : NetworkBehaviour
         // The cooldown limits hit sounds to one per cdt seconds; woodHitSounds must not be empty.
         if (cd < Time.time)
         {
-            pos = (int)Mathf.Floor(Random.Range(0,woodHitSounds.Count));
-            audS.PlayOneShot(woodHitSounds[pos]);
+            soundIndex = (int)Mathf.Floor(Random.Range(0,woodHitSounds.Count));
+            audS.PlayOneShot(woodHitSounds[soundIndex]);
             cd = Time.time + cdt;
         }
     }

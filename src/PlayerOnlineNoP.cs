@@ -27,8 +27,8 @@ public class PlayerOnlineNoP : NetworkBehaviour
     private float cd;
 
     // The rest
-    private float rtatDif;
-    private int pos;
+    private float lastRotation;
+    private int soundIndex;
     public GameObject cam;
     Vector2 lastVelo;
 
@@ -72,13 +72,13 @@ public class PlayerOnlineNoP : NetworkBehaviour
         float spinDif;
 
         // Update the sound reacording to the change in rotation
-        spinDif = Mathf.DeltaAngle(transform.rotation.eulerAngles.z, rtatDif);
+        spinDif = Mathf.DeltaAngle(transform.rotation.eulerAngles.z, lastRotation);
         spinAudS.pitch = Mathf.Abs(rb.angularVelocity / (fastTurnSpeed * 1.2f));
         // Pow(x, 0) is 1, so volume here depends only on angular velocity: 10 * |angularVelocity|
         // / (fastTurnSpeed * 100).
         spinAudS.volume = Mathf.Abs(Mathf.Pow(Mathf.Abs(spinDif), 0) * 10f * rb.angularVelocity / (fastTurnSpeed * 100f));
 
-        rtatDif = transform.rotation.eulerAngles.z;
+        lastRotation = transform.rotation.eulerAngles.z;
 
         // The full vector is kept so the jumper bounce can split it into components along and
         // across the normal.
@@ -99,9 +99,9 @@ public class PlayerOnlineNoP : NetworkBehaviour
         {
             if (!collision.gameObject.CompareTag("Jumper"))
             {
-                pos = (int)Mathf.Floor(Random.Range(0, woodHitSounds.Count));
+                soundIndex = (int)Mathf.Floor(Random.Range(0, woodHitSounds.Count));
                 audS.pitch = Random.Range(1.25f, 1.4f);
-                audS.PlayOneShot(woodHitSounds[pos]);
+                audS.PlayOneShot(woodHitSounds[soundIndex]);
                 cd = Time.time + cdt;
             }
             else

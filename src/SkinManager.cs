@@ -29,14 +29,14 @@ public class SkinManager : MonoBehaviour
 
         // Set when any skin achievement is unlocked, so the skins button is shown only if at least
         // one skin can be picked.
-        bool a = false;
+        bool anySkinUnlocked = false;
         foreach (SkinAchievement ach in skinAchs)
         {
-            if (SteamIntegration.instance.IsThisAchivementUnlocked(ach.name)) { a = true; ach.skinPrewObj.SetActive(true); }
+            if (SteamIntegration.instance.IsThisAchivementUnlocked(ach.name)) { anySkinUnlocked = true; ach.skinPrewObj.SetActive(true); }
             else { ach.skinPrewObj.SetActive(false); }
         }
 
-        if(a) { skinsButton.SetActive(true); }
+        if(anySkinUnlocked) { skinsButton.SetActive(true); }
         else { skinsButton.SetActive(false); }
     }
 
