@@ -153,13 +153,9 @@ public class GameManager : MonoBehaviour
         AAimage.SetActive(AA);
 
 
-        float plyValue = data.plySound;
-        float ambValue = data.ambSound;
-        float musValue = data.musSound;
-
-        sliders[0].value = plyValue;
-        sliders[1].value = ambValue;
-        sliders[2].value = musValue;
+        sliders[0].value = data.plySound;
+        sliders[1].value = data.ambSound;
+        sliders[2].value = data.musSound;
 
 
 

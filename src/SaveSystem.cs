@@ -12,17 +12,14 @@ public static class SaveSystem
         string path = Application.persistentDataPath + "/gamedata.save";
         if (File.Exists(path))
         {
-            GameData saveData = JsonUtility.FromJson<GameData>(File.ReadAllText(path));
-            data = saveData;
+            data = JsonUtility.FromJson<GameData>(File.ReadAllText(path));
         }
         else
         {
             Debug.Log("Save file not found in " + path);
         }
 
-        CustomInputManager DGCIM = CIM;
-        
-        data.OptControlData(DGCIM);
+        data.OptControlData(CIM);
         data.OptGraphData(GM);
         data.OptAudioData(GM);
         data.OptLanguageData(GM);

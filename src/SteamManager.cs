@@ -219,7 +219,7 @@ public class SteamManager : MonoBehaviour //Manages Steamworks and it's menu
         
         foreach (var lobby in lobbies)
         {
-            if ((ulong) lobby.Id == _Id)
+            if (lobby.Id == _Id)
             {
                 Debug.Log("found");
                 await lobby.Join();
