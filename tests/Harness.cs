@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Steamworks;
 using UnityEngine;
 using Xunit;
@@ -44,14 +43,4 @@ public abstract class Harness : IDisposable
     protected static GameObject Find(string name) => GameObject.Find(name);
 
     protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
-
-    protected static T Field<T>(object target, string name)
-    {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return (T)f.GetValue(target);
-        }
-        throw new ArgumentException(name);
-    }
 }
