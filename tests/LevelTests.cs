@@ -25,14 +25,14 @@ public class LevelTests : Harness
         var player = Find<Player>("Player1");
         Run("keys D", "frames 1");
         Assert.Equal(0.06f * -300, Body("Player1").angularVelocity, 3);
-        Assert.Equal(0.06f * 5 * 4 * 0.02f, Body("Player1").velocity.x, 5);
+        Assert.Equal(0.06f * 5 * 4 * Time.fixedDeltaTime, Body("Player1").velocity.x, 5);
         Assert.Equal(18f / (600 * 1.2f), player.spinAudS.pitch, 4);
         Assert.Equal(10 * 18f / (600 * 100f), player.spinAudS.volume, 4);
 
         Body("Player1").velocity = Vector2.zero;
         Run("keys D LeftShift", "frames 1");
         Assert.Equal(0.12f * -600, Body("Player1").angularVelocity, 3);
-        Assert.Equal(0.12f * 5 * 0.02f, Body("Player1").velocity.x, 5);
+        Assert.Equal(0.12f * 5 * Time.fixedDeltaTime, Body("Player1").velocity.x, 5);
     }
 
     [Fact]
@@ -242,7 +242,7 @@ public class LevelTests : Harness
         Assert.True(Find<MovingPlatforms>("MovingPlatform").oldDP == 1 || Body("MovingPlatform").velocity.y < 0);
         float z = Find("TurningPlatform").transform.eulerAngles.z;
         Run("frames 1");
-        Assert.Equal(45 * 0.02f, Mathf.DeltaAngle(z, Find("TurningPlatform").transform.eulerAngles.z), 3);
+        Assert.Equal(45 * Time.fixedDeltaTime, Mathf.DeltaAngle(z, Find("TurningPlatform").transform.eulerAngles.z), 3);
 
         Run("enter SlowArea Player1");
         Assert.Equal(0, Find<Player>("Player1").speed);

@@ -86,7 +86,7 @@ public class OnlineTests : Harness
         var body = player.GetComponent<Rigidbody2D>();
         Run("keys D", "frames 1");
         Assert.Equal(0.06f * -300, body.angularVelocity, 3);
-        Assert.Equal(0.06f * 5 * 4 * 0.02f, body.velocity.x, 5);
+        Assert.Equal(0.06f * 5 * 4 * Time.fixedDeltaTime, body.velocity.x, 5);
         Assert.Equal(18f / 720, player.spinAudS.pitch, 4);
         Run("keys D LeftShift", "frames 1");
         Assert.Equal(0.12f * -600, body.angularVelocity, 3);
@@ -173,12 +173,12 @@ public class OnlineTests : Harness
         Assert.Equal(1, player.cliVeloInptRaw.Value);
         Assert.False(player.cliBoostInpt.Value);
         Assert.Equal(-18, body.angularVelocity, 3);
-        Assert.Equal(0.06f * 5 * 0.02f, body.velocity.x, 5);
+        Assert.Equal(0.06f * 5 * Time.fixedDeltaTime, body.velocity.x, 5);
         Run("keys D LeftShift", "frames 1");
         Assert.True(player.cliBoostInpt.Value);
         Assert.Equal(0.12f * -600, body.angularVelocity, 3);
         Assert.Equal(body.angularVelocity, player.cliAnguVelo.Value);
-        Assert.Equal((Vector2)player.transform.position - body.velocity * 0.02f, player.cliPosition.Value);
+        Assert.Equal((Vector2)player.transform.position - body.velocity * Time.fixedDeltaTime, player.cliPosition.Value);
     }
 
     [Fact]
@@ -193,13 +193,13 @@ public class OnlineTests : Harness
         player.cliVelocity.Value = new Vector2(3, 4);
         player.cliAnguVelo.Value = -75;
         Run("frames 1");
-        Assert.Equal(0.625f + 3 * 0.02f, player.transform.position.x, 4);
-        Assert.Equal(10 - 20 / 3f - 37.5f * 0.02f, player.transform.eulerAngles.z, 1);
+        Assert.Equal(0.625f + 3 * Time.fixedDeltaTime, player.transform.position.x, 4);
+        Assert.Equal(10 - 20 / 3f - 37.5f * Time.fixedDeltaTime, player.transform.eulerAngles.z, 1);
         Assert.Equal(new Vector2(3, 4), body.velocity);
         Assert.Equal(-37.5f, body.angularVelocity, 3);
 
         player.cliPosition.Value = new Vector2(100, 0);
         Run("frames 1");
-        Assert.Equal(100 + 3 * 0.02f, player.transform.position.x, 3);
+        Assert.Equal(100 + 3 * Time.fixedDeltaTime, player.transform.position.x, 3);
     }
 }
