@@ -24,11 +24,11 @@ public class DictionaryManager : MonoBehaviour //This code may look kind of weir
     /// </summary>
     void Start()
     {
-        foreach (LanguageDictionary langDic in langDic)
+        foreach (LanguageDictionary dictionary in langDic)
         {
-            if (langDic.name == GM.language)
+            if (dictionary.name == GM.language)
             {
-                UpdateTexts(langDic);
+                UpdateTexts(dictionary);
             }
         }
     }
