@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 
 namespace Unity.Netcode
 {
-    public enum NetworkVariableReadPermission { Everyone, Owner }
+    public enum NetworkVariableReadPermission { Everyone }
 
     public enum NetworkVariableWritePermission { Server, Owner }
 

@@ -23,7 +23,6 @@ namespace Steamworks
     public static class SteamClient
     {
         public static bool IsValid { get; internal set; }
-        public static string Name => IsValid ? SteamService.NameOf(SteamService.LocalId) : null;
 
         public static void Init(uint appid, bool asyncCallbacks = true)
         {

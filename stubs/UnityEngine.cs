@@ -371,17 +371,16 @@ namespace UnityEngine
 
     public class Transform : Component, IEnumerable
     {
-        Vector3 _localPosition;
         Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
 
-        public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
+        public Vector3 localPosition { get; set; }
         public Quaternion localRotation { get; set; } = Quaternion.identity;
 
         public Vector3 position
         {
-            get => _parent == null ? _localPosition : _parent.position + _parent.rotation * _localPosition;
-            set => _localPosition = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * (value - _parent.position);
+            get => _parent == null ? localPosition : _parent.position + _parent.rotation * localPosition;
+            set => localPosition = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * (value - _parent.position);
         }
 
         public Quaternion rotation
@@ -842,7 +841,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {

@@ -1,7 +1,7 @@
 // Stand-in for the Universal Render Pipeline package, not available here: the camera's setting only.
 namespace UnityEngine.Rendering.Universal
 {
-    public enum AntialiasingMode { None, FastApproximateAntialiasing, SubpixelMorphologicalAntiAliasing }
+    public enum AntialiasingMode { None, FastApproximateAntialiasing }
 
     public class UniversalAdditionalCameraData : MonoBehaviour
     {

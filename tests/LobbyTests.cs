@@ -49,7 +49,7 @@ public class LobbyTests : Harness
         Assert.True(Find<Button>("Start").interactable);
         Assert.Equal(1, Find<TMP_Text>("Start").color.a);
         Assert.Equal(new[] { "Entered successfully." }, Texts("Message(Clone)"));
-        Assert.Equal(new[] { SteamClient.Name }, Texts("Card Name"));
+        Assert.Equal(new[] { System.Environment.UserName }, Texts("Card Name"));
         Assert.Equal(64, Find<Image>("Card Picture").sprite.texture.width);
     }
 
@@ -67,7 +67,7 @@ public class LobbyTests : Harness
         Assert.False(Net.IsHost);
         Assert.False(Find<Button>("Start").interactable);
         Assert.Equal(0.4f, Find<TMP_Text>("Start").color.a);
-        Assert.Equal(new[] { "Bob", SteamClient.Name }, Texts("Card Name"));
+        Assert.Equal(new[] { "Bob", System.Environment.UserName }, Texts("Card Name"));
     }
 
     [Fact]
@@ -101,7 +101,7 @@ public class LobbyTests : Harness
         Assert.Single(Texts("Message(Clone)"));
         Run("type Message Input hi", "keys Return", "frames 1", "keys", "frames 1", "steam say Eve hello", "frames 1");
         Assert.Equal("", Find<TMP_InputField>("Message Input").text);
-        Assert.Equal(new[] { "Entered successfully.", SteamClient.Name + ":hi", "Eve:hello" }, Texts("Message(Clone)"));
+        Assert.Equal(new[] { "Entered successfully.", System.Environment.UserName + ":hi", "Eve:hello" }, Texts("Message(Clone)"));
 
         Find("Message Input").SetActive(false);
         Run("keys Return", "frames 1");
