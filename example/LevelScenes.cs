@@ -106,6 +106,7 @@ public static class LevelScenes
         if (count == 1)
         {
             timer = Text("Timer Text", null, "00:00:00:000");
+            timer.enabled = false;
             Add<Timer>(timer.gameObject, ("time", true), ("timeText", timer));
         }
         Set(gm, ("players", players), ("skinSprites", sprites), ("timer", timer?.GetComponent<Timer>()), ("endAnimator", endAnimator));

@@ -13,6 +13,8 @@ using static Kit;
 public static class MainMenuScene
 {
     static readonly string[] keyNames = { "Right", "Left", "Spin", "Up", "Down" };
+    // The axis of each key above within a player's three; Left and Down are negative keys.
+    static readonly int[] keyAxes = { 0, 0, 1, 2, 2 };
 
     /// <summary>The GameManager with its camera, options panel, press-a-key window, language window and DictionaryManager.</summary>
     public static (GameManager gm, DictionaryManager dm, GameObject options, GameObject cam) Manager(GameObject canvas, bool mainMenu, List<DictionaryManager.TextElement> texts)
@@ -40,11 +42,13 @@ public static class MainMenuScene
         foreach (var mix in new[] { "Player", "Ambiance", "Music" })
             sliders.Add(Slider(mix + " Volume", options, 1, s => { gm.AudioMDet(mix); gm.AudioChange(s); }));
         var keyTexts = new List<TextMeshProUGUI>();
+        var inputM = Asset<CustomInputManager>("CustomInputManager");
         for (int i = 0; i < 21; i++)
         {
             int number = i + 1;
             string name = i == 20 ? "Restart Key" : "P" + (i / 5 + 1) + " " + keyNames[i % 5];
-            var key = Text(name, options, name).gameObject;
+            var axis = inputM.axis[i == 20 ? 12 : 3 * (i / 5) + keyAxes[i % 5]];
+            var key = Text(name, options, (i % 5 == 1 || i % 5 == 4 ? axis.negativeKey : axis.positiveKey).ToString()).gameObject;
             key.AddComponent<Button>().onClick.AddListener(() =>
             {
                 gm.InputTextChange(key);
@@ -65,9 +69,9 @@ public static class MainMenuScene
             });
 
         Set(dm, ("LangTxt", language));
-        Set(gm, ("inputM", Asset<CustomInputManager>("CustomInputManager")), ("opMenu", options), ("pbWind", pressKey),
-            ("LanguageWindow", languages), ("vSimage", Obj("VSync Check", options)), ("AAimage", Obj("AA Check", options)),
-            ("Timerimage", Obj("Timer Check", options)), ("sliders", sliders.ToArray()), ("pInputTexts", keyTexts.ToArray()),
+        Set(gm, ("inputM", inputM), ("opMenu", options), ("pbWind", pressKey),
+            ("LanguageWindow", languages), ("vSimage", Obj("VSync Check", options, false)), ("AAimage", Obj("AA Check", options, false)),
+            ("Timerimage", Obj("Timer Check", options, false)), ("sliders", sliders.ToArray()), ("pInputTexts", keyTexts.ToArray()),
             ("MasterMixer", mixer), ("mainMenu", mainMenu), ("cam", cam), ("players", new GameObject[0]));
         return (gm, dm, options, cam);
     }

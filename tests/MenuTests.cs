@@ -21,6 +21,9 @@ public class MenuTests : Harness
         Assert.False(menu.nwgmeBtns[1].gameObject.activeSelf);
         Assert.False(menu.cntnBtns[4].gameObject.activeSelf);
         Assert.True(menu.nwgmeBtns[0].gameObject.activeSelf);
+        Run("click Options");
+        Assert.All(new[] { "VSync Check", "AA Check", "Timer Check" }, check => Assert.Null(Find(check)));
+        Assert.Equal("D", Find<TMP_Text>("P1 Right").text);
     }
 
     [Fact]
