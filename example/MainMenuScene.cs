@@ -12,9 +12,9 @@ using static Kit;
 /// <summary>The "Main Menu" scene, and the options and language windows that the levels share.</summary>
 public static class MainMenuScene
 {
-    static readonly string[] keyNames = { "Right", "Left", "Spin", "Up", "Down" };
-    // The axis of each key above within a player's three; Left and Down are negative keys.
-    static readonly int[] keyAxes = { 0, 0, 1, 2, 2 };
+    // Each player's five keys: the axis within the player's three that binds it, and whether it is the negative key.
+    static readonly (string name, int axis, bool negative)[] keys =
+        { ("Right", 0, false), ("Left", 0, true), ("Spin", 1, false), ("Up", 2, false), ("Down", 2, true) };
 
     /// <summary>The GameManager with its camera, options panel, press-a-key window, language window and DictionaryManager.</summary>
     public static (GameManager gm, DictionaryManager dm, GameObject options, GameObject cam) Manager(GameObject canvas, bool mainMenu, List<DictionaryManager.TextElement> texts)
@@ -46,9 +46,10 @@ public static class MainMenuScene
         for (int i = 0; i < 21; i++)
         {
             int number = i + 1;
-            string name = i == 20 ? "Restart Key" : "P" + (i / 5 + 1) + " " + keyNames[i % 5];
-            var axis = inputM.axis[i == 20 ? 12 : 3 * (i / 5) + keyAxes[i % 5]];
-            var key = Text(name, options, (i % 5 == 1 || i % 5 == 4 ? axis.negativeKey : axis.positiveKey).ToString()).gameObject;
+            var (keyName, index, negative) = keys[i % 5];
+            string name = i == 20 ? "Restart Key" : "P" + (i / 5 + 1) + " " + keyName;
+            var axis = inputM.axis[i == 20 ? 12 : 3 * (i / 5) + index];
+            var key = Text(name, options, (negative ? axis.negativeKey : axis.positiveKey).ToString()).gameObject;
             key.AddComponent<Button>().onClick.AddListener(() =>
             {
                 gm.InputTextChange(key);
